@@ -9,7 +9,7 @@ namespace AldaLia.XarViewer
     {
         public static XmlDocument ToXmlDocument(this XDocument xDocument)
         {
-            var xmlDocument = new XmlDocument();
+            var xmlDocument = new XmlDocument { PreserveWhitespace = true };
             using (var xmlReader = xDocument.CreateReader())
             {
                 xmlDocument.Load(xmlReader);

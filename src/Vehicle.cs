@@ -113,7 +113,7 @@ namespace AldaLia.XarViewer
             firmwareVersion = startel.Element(schemaNamespace + "firmwareVersion").SafeValue();
             qualityMark = startel.Element(schemaNamespace + "qualityMark").SafeValue();
             qualityMarkNr = startel.Element(schemaNamespace + "qualityMarkNr").SafeValue();
-            qualityMarkCertNr = startel.Element(schemaNamespace + "quailityMarkCertNr").SafeValue();
+            qualityMarkCertNr = startel.Element(schemaNamespace + "qualityMarkCertNr").SafeValue();
         }
 
 

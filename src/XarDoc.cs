@@ -98,7 +98,7 @@ namespace AldaLia.XarViewer
             set
             {
                 _xarFileName = value;
-                _xDoc = XDocument.Load(_xarFileName);
+                _xDoc = XDocument.Load(_xarFileName, LoadOptions.PreserveWhitespace);
                 if (_xDoc.Root.Descendants().FirstOrDefault().NodeType == XmlNodeType.Element)
                 {
                     XElement el = (XElement)_xDoc.Root.Descendants().FirstOrDefault();

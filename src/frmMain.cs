@@ -467,10 +467,6 @@ namespace AldaLia.XarViewer
 
             tripBindingSource.DataSource = tripDataSet;
             tripBindingSource.DataMember = "trip";
-            // Only trips flagged as having history are listed. The history grid is bound through
-            // the "trip_Hist" relation, so it shows the rows of the trip selected in
-            // grdTripChanged.
-            tripBindingSource.Filter = "hasHistory = true";
             
             grdTripChanged.DataSource = tripBindingSource;
             grdTripChanged.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.DisplayedCells);
@@ -480,6 +476,14 @@ namespace AldaLia.XarViewer
             // the current parent row.
             tripHistBindingSource.DataSource = tripBindingSource;
             tripHistBindingSource.DataMember = "trip_Hist";
+            // Only trips flagged as having history are listed. The history grid is bound through
+            // the "trip_Hist" relation, so it shows the rows of the trip selected in
+            // grdTripChanged. Under Mono a binding source bound to tripBindingSource without a
+            // DataMember clears this filter, at once and whenever tripBindingSource resets. So the
+            // filter is set after the join, and the designer's triptripHistBindingSource1, which
+            // grdTripHist no longer uses, is let go first.
+            triptripHistBindingSource1.DataSource = null;
+            tripBindingSource.Filter = "hasHistory = true";
             grdTripHist.DataSource = tripHistBindingSource;
             grdTripHist.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.DisplayedCells);
         }

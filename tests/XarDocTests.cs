@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -7,12 +6,10 @@ namespace AldaLia.XarViewer.Tests
 {
     public class XarDocTests
     {
-        internal static readonly string Sample = Path.Combine("samples", "Ritregistratie.xar");
-
         [Fact]
         public void SampleOpensWithHeaderVehiclesAndDrivers()
         {
-            var doc = new XarDoc(Sample);
+            var doc = new XarDoc(Samples.Valid);
 
             Assert.True(doc.Validate());
             Assert.Empty(doc.ValidationErrors);
@@ -21,8 +18,31 @@ namespace AldaLia.XarViewer.Tests
             Assert.Equal(new[] { "V1", "V2" }, doc.vehicles.Keys.ToArray());
             Assert.Equal("grijs", doc.vehicles["V2"].vehicleRegistrationType);
             Assert.Equal("TripBox", doc.vehicles["V2"].vehicleSystem.productName);
+            Assert.Equal("CERT-2026-17", doc.vehicles["V1"].vehicleSystem.qualityMarkCertNr);
             Assert.Equal("Werknemer", doc.drivers["D1"].fiscalStatusCode);
             Assert.Equal("Kerkstraat", doc.drivers["D1"].streetname);
+        }
+
+        [Fact]
+        public void ValidateListsEverySchemaError()
+        {
+            var doc = new XarDoc(Samples.Invalid);
+
+            Assert.False(doc.Validate());
+            Assert.Equal(2, doc.ValidationErrors.Count);
+            Assert.Contains("vehicleRegistrationType", doc.ValidationErrors[0]);
+            Assert.Contains("kleur", doc.ValidationErrors[1]);
+            Assert.Equal("RRS", doc.xarHeader.fileFormat);
+        }
+
+        [Fact]
+        public void SignatureIsValidOnlyForTheIntactSignedFile()
+        {
+            string changed = Samples.Variant("changed", d => Samples.Trip(d, "T1").Element(Samples.Rrs + "tripDistance").Value = "46");
+
+            Assert.True(new XarDoc(Samples.Valid).CheckSignature());
+            Assert.False(new XarDoc(changed).CheckSignature());
+            Assert.False(new XarDoc(Samples.Invalid).CheckSignature());
         }
     }
 }
