@@ -23,9 +23,9 @@ namespace AldaLia.XarViewer.Tests
             return (T)typeof(frmMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
-        private static void Handle(frmMain form, string handler, object e)
+        private static void Handle(frmMain form, string handler)
         {
-            typeof(frmMain).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new[] { null, e });
+            typeof(frmMain).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, null });
         }
 
         private static Control Find(frmMain form, string name)
@@ -36,7 +36,7 @@ namespace AldaLia.XarViewer.Tests
         private static void View(frmMain form, int tab)
         {
             ((TabControl)Find(form, "tabDataViewer")).SelectedIndex = tab;
-            Handle(form, "btnView_Click", null);
+            Handle(form, "btnView_Click");
         }
 
         [Fact]
@@ -61,9 +61,9 @@ namespace AldaLia.XarViewer.Tests
                 Assert.Equal("CERT-2026-17", Find(form, "txtqualityMarkCertNr").Text);
 
                 ((ScrollBar)Find(form, "scrlVehicles")).Value = 1;
-                Handle(form, "scrlVehicles_Scroll", null);
+                Handle(form, "scrlVehicles_Scroll");
                 ((ScrollBar)Find(form, "scrlDrivers")).Value = 3;
-                Handle(form, "scrlDrivers_Scroll", null);
+                Handle(form, "scrlDrivers_Scroll");
 
                 Assert.Equal("Voertuigen 2/2", Find(form, "grpVehicles").Text);
                 Assert.Equal("34-DEF-5", Find(form, "txtRegistrationNr").Text);
@@ -79,7 +79,7 @@ namespace AldaLia.XarViewer.Tests
             using (var form = OpenForm())
             {
                 ((ScrollBar)Find(form, "scrlVehicles")).Value = 1;
-                Handle(form, "scrlVehicles_Scroll", null);
+                Handle(form, "scrlVehicles_Scroll");
                 ((CheckBox)Find(form, "chkVehicle")).Checked = true;
                 View(form, 1);
 
