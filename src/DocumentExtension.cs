@@ -33,7 +33,7 @@ namespace AldaLia.XarViewer
             // Concatenates only the direct text and CDATA children, unlike Value, which also
             // includes text from descendant elements.
             return xe.Nodes().OfType<XText>().
-                Aggregate(new StringBuilder(), (s, c) => s.Append(c), s => s.ToString());
+                Aggregate(new StringBuilder(), (s, c) => s.Append(c.Value), s => s.ToString());
         }
 
         /// <summary>

@@ -128,7 +128,7 @@ namespace AldaLia.XarViewer
             if (startel.Element(schemaNamespace + "end") != null)
             {
                 endDt = XmlConvert.ToDateTime(startel.Element(schemaNamespace + "end").Element(schemaNamespace + "pointDateTime").SafeDateValue(), XmlDateTimeSerializationMode.Local);
-                endodo = int.Parse(startel.Element(schemaNamespace + "end").Element(schemaNamespace + "odo").SafeValue(), parseFlags);
+                endodo = int.Parse(startel.Element(schemaNamespace + "end").Element(schemaNamespace + "odo").SafeNumValue(), parseFlags);
                 if (startel.Element(schemaNamespace + "end").Element(schemaNamespace + "address") != null)
                 {
                     adr.Append(startel.Element(schemaNamespace + "end").Element(schemaNamespace + "address").Element(schemaNamespace + "streetname").SafeValue() + ", ");
@@ -178,7 +178,7 @@ namespace AldaLia.XarViewer
             {
                 changebyusername = startel.Element(schemaNamespace + "changeInfo").Element(schemaNamespace + "changeByUserName").SafeValue();
                 changedescription = startel.Element(schemaNamespace + "changeInfo").Element(schemaNamespace + "changeDescription").SafeValue();
-                changedatetime = XmlConvert.ToDateTime(startel.Element(schemaNamespace + "changeInfo").Element(schemaNamespace + "changeDateTime").SafeValue(), XmlDateTimeSerializationMode.Local);
+                changedatetime = XmlConvert.ToDateTime(startel.Element(schemaNamespace + "changeInfo").Element(schemaNamespace + "changeDateTime").SafeDateValue(), XmlDateTimeSerializationMode.Local);
             }
         }
         #endregion

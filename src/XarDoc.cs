@@ -72,10 +72,12 @@ namespace AldaLia.XarViewer
             schemas = new XmlSchemaSet();
             var assembly = Assembly.GetExecutingAssembly();
             var xsdPath = "AldaLia.XarViewer.XmlAuditfileEnvelopeRrs1.2.xsd";
-            var stream = assembly.GetManifestResourceStream(xsdPath);
-            XmlReader reader = XmlReader.Create(stream);
-            schemas.XmlResolver = new SchemaImportHelper(assembly);
-            schemas.Add(schemaEnvelopeNamespace, reader);
+            using (var stream = assembly.GetManifestResourceStream(xsdPath))
+            using (XmlReader reader = XmlReader.Create(stream))
+            {
+                schemas.XmlResolver = new SchemaImportHelper(assembly);
+                schemas.Add(schemaEnvelopeNamespace, reader);
+            }
         }
 
         public XarDoc(string filename) : this()
@@ -267,7 +269,7 @@ namespace AldaLia.XarViewer
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show("Bestand kan niet worden ingelezen. Error:", ex.Message);
+                    MessageBox.Show("Bestand kan niet worden ingelezen. Error: " + ex.Message, "XAR Bestand error");
                     throw;
                 }
 
@@ -495,8 +497,9 @@ namespace AldaLia.XarViewer
                     res = false;
                 });
             }
-            catch
+            catch (Exception ex)
             {
+                _validationErrors.Add(ex.Message);
                 res = false;
 
             }

@@ -9,8 +9,8 @@ namespace AldaLia.XarViewer
     public partial class frmMain : Form
     {
         /// <summary>
-        /// Null until a file is opened; the view, signature and error handlers return early while
-        /// it is null.
+        /// Null until a file is opened; the view, signature, error, scroll and check box handlers
+        /// return early while it is null.
         /// </summary>
         private XarDoc xarDoc;
 
@@ -363,11 +363,13 @@ namespace AldaLia.XarViewer
 
         /// <summary>
         /// Walks the drivers to the curr-th entry. If curr is out of range nothing matches and the
-        /// fields keep their old values.
+        /// fields stay empty.
         /// </summary>
         public void ShowCurrentDriver(int curr)
         {
             int i = 0;
+            txtDriverName.Text = txtBSN.Text = txtStreet.Text = txtCity.Text = txtPostcode.Text = "";
+            grpDrivers.Text = "Bestuurders";
             foreach (Driver d in xarDoc.drivers.Values)
             {
                 if (i == curr)
@@ -403,8 +405,7 @@ namespace AldaLia.XarViewer
                     txtRegistrationType.Text = v.vehicleRegistrationType;
                     chkVehicle.Checked = v.select;
                     grpVehicles.Text = String.Format("Voertuigen {0}/{1}", i + 1, xarDoc.vehicles.Count);
-                    // Vehicles without a vehicleSystem leave the system fields with the text of
-                    // the previously shown vehicle.
+                    // Vehicles without a vehicleSystem show empty system fields.
                     if (v.vehicleSystem != null)
                     {
                         txtlocationDeterminationType.Text = v.vehicleSystem.locationDeterminationType;
@@ -421,6 +422,12 @@ namespace AldaLia.XarViewer
                         txtQualityMarkNr.Text = v.vehicleSystem.qualityMarkNr;
                         txtqualityMarkCertNr.Text = v.vehicleSystem.qualityMarkCertNr;
 
+                    }
+                    else
+                    {
+                        txtlocationDeterminationType.Text = txtdistanceDeterminationType.Text = txtVehicleSystemName.Text = "";
+                        txtHardware.Text = txtSoftware.Text = txtFirmwareVersion.Text = "";
+                        txtQualityMarkNr.Text = txtqualityMarkCertNr.Text = "";
                     }
                     break;
 
@@ -490,6 +497,9 @@ namespace AldaLia.XarViewer
 
         private void scrlDrivers_Scroll(object sender, ScrollEventArgs e)
         {
+            if (xarDoc == null)
+                return;
+
             if (currDriver != scrlDrivers.Value)
             {
                 // Clamps into 0..Count-1. A bar value of 4 with 3 drivers shows index 2, and an
@@ -501,6 +511,9 @@ namespace AldaLia.XarViewer
 
         private void scrlVehicles_Scroll(object sender, ScrollEventArgs e)
         {
+            if (xarDoc == null)
+                return;
+
             if (currVehicle != scrlVehicles.Value)
             {
                 // Same clamp as for drivers: any bar value maps to 0..Count-1.
@@ -515,6 +528,9 @@ namespace AldaLia.XarViewer
         /// </summary>
         private void chkDriver_CheckedChanged(object sender, EventArgs e)
         {
+            if (xarDoc == null)
+                return;
+
             int i = 0;
             foreach (Driver d in xarDoc.drivers.Values)
             {
@@ -525,6 +541,9 @@ namespace AldaLia.XarViewer
 
         private void chkVehicle_CheckedChanged(object sender, EventArgs e)
         {
+            if (xarDoc == null)
+                return;
+
             int i = 0;
             foreach (Vehicle v in xarDoc.vehicles.Values)
             {
@@ -553,15 +572,15 @@ namespace AldaLia.XarViewer
             // Nothing happens when there are no errors, even if the label is clicked.
             if (xarDoc.ValidationErrors.Count > 0)
             {
+                foreach (string s in xarDoc.ValidationErrors)
+                {
+                    // Each error starts with "** " and is followed by a blank line.
+                    sb.AppendFormat("** {0}{1}{1}", s, Environment.NewLine);
+
+                }
                 DialogResult dlgResult = dlgSave.ShowDialog(this);
                 if (dlgResult == DialogResult.OK)
                 {
-                    foreach (string s in xarDoc.ValidationErrors)
-                    {
-                        // Each error starts with "** " and is followed by a blank line.
-                        sb.AppendFormat("** {0}{1}{1}", s, Environment.NewLine);
-
-                    }
                     File.WriteAllText(dlgSave.FileName, sb.ToString());
                 }
                 // The message box is shown only for fewer than 5 errors. Longer lists are

@@ -10,10 +10,10 @@ namespace AldaLia.XarViewer.Tests
     /// </summary>
     public class FormTests
     {
-        private static frmMain OpenForm()
+        private static frmMain OpenForm(string path)
         {
             var form = new frmMain();
-            typeof(frmMain).GetField("xarDoc", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, new XarDoc(Samples.Valid));
+            typeof(frmMain).GetField("xarDoc", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, new XarDoc(path));
             form.populateTripFileFields();
             return form;
         }
@@ -55,7 +55,7 @@ namespace AldaLia.XarViewer.Tests
         [Fact]
         public void ScrollBarsBrowseVehiclesAndDriversWithinTheirCount()
         {
-            using (var form = OpenForm())
+            using (var form = OpenForm(Samples.Valid))
             {
                 Assert.Equal("Voertuigen 1/2", Find(form, "grpVehicles").Text);
                 Assert.Equal("CERT-2026-17", Find(form, "txtqualityMarkCertNr").Text);
@@ -71,12 +71,37 @@ namespace AldaLia.XarViewer.Tests
                 Assert.Equal("Bestuurders 2/2", Find(form, "grpDrivers").Text);
                 Assert.Equal("1012CD", Find(form, "txtPostcode").Text);
             }
+
+            string path = Samples.Variant("nosystem", d => d.Descendants(Samples.Rrs + "vehicleAndVehicleSystem").Last().Remove());
+            using (var form = OpenForm(path))
+            {
+                ((ScrollBar)Find(form, "scrlVehicles")).Value = 1;
+                Handle(form, "scrlVehicles_Scroll");
+
+                Assert.Equal("34-DEF-5", Find(form, "txtRegistrationNr").Text);
+                Assert.Equal("", Find(form, "txtVehicleSystemName").Text);
+                Assert.Equal("", Find(form, "txtqualityMarkCertNr").Text);
+            }
+        }
+
+        [Fact]
+        public void ScrollBarsAndCheckBoxesDoNothingBeforeAFileIsOpened()
+        {
+            using (var form = new frmMain())
+            {
+                ((CheckBox)Find(form, "chkDriver")).Checked = true;
+                ((CheckBox)Find(form, "chkVehicle")).Checked = true;
+                ((ScrollBar)Find(form, "scrlDrivers")).Value = 1;
+                Handle(form, "scrlDrivers_Scroll");
+                ((ScrollBar)Find(form, "scrlVehicles")).Value = 1;
+                Handle(form, "scrlVehicles_Scroll");
+            }
         }
 
         [Fact]
         public void CheckedVehicleLimitsTheTripsListed()
         {
-            using (var form = OpenForm())
+            using (var form = OpenForm(Samples.Valid))
             {
                 ((ScrollBar)Find(form, "scrlVehicles")).Value = 1;
                 Handle(form, "scrlVehicles_Scroll");
@@ -91,7 +116,7 @@ namespace AldaLia.XarViewer.Tests
         [Fact]
         public void ViewListsTripsWithNamesAuditAndTotals()
         {
-            using (var form = OpenForm())
+            using (var form = OpenForm(Samples.Valid))
             {
                 View(form, 1);
 
@@ -111,7 +136,7 @@ namespace AldaLia.XarViewer.Tests
         [Fact]
         public void ChangeHistoryListsChangedTripsAndTheirEarlierVersions()
         {
-            using (var form = OpenForm())
+            using (var form = OpenForm(Samples.Valid))
             {
                 View(form, 2);
                 View(form, 2);

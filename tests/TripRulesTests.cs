@@ -44,12 +44,14 @@ namespace AldaLia.XarViewer.Tests
                 Set(d, "T2", "tripDistance", "22");
                 Set(d, "T2", "privateDistance", "22");
                 Set(d, "T5", "tripDistance", "30");
+                Samples.Trip(d, "T7").Element(Samples.Rrs + "end").Element(Samples.Rrs + "odo").Remove();
             });
             TripsDataSet dsTrips = Samples.Trips(Samples.Open(path));
 
             Assert.Equal("", Audit(dsTrips, "T1"));
             Assert.Equal("Beginstand KM teller + Ritafstand is ongelijk aan eindstand KM teller.", Audit(dsTrips, "T2"));
             Assert.Equal("", Audit(dsTrips, "T5"));
+            Assert.Equal(0, dsTrips.trip.Select("tripID = 'T7'")[0]["endodo"]);
         }
 
         [Fact]

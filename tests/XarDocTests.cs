@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 
 namespace AldaLia.XarViewer.Tests
@@ -43,6 +44,14 @@ namespace AldaLia.XarViewer.Tests
             Assert.True(new XarDoc(Samples.Valid).CheckSignature());
             Assert.False(new XarDoc(changed).CheckSignature());
             Assert.False(new XarDoc(Samples.Invalid).CheckSignature());
+        }
+
+        [Fact]
+        public void ShallowValueIsThePlainTextOfTheDirectTextAndCData()
+        {
+            var element = new XElement("a", "x & y", new XElement("b", "niet"), new XCData("<z>"));
+
+            Assert.Equal("x & y<z>", element.ShallowValue());
         }
     }
 }
