@@ -103,12 +103,12 @@ namespace AldaLia.XarViewer
                 _xDoc = XDocument.Load(_xarFileName, LoadOptions.PreserveWhitespace);
                 if (_xDoc.Root.Descendants().FirstOrDefault().NodeType == XmlNodeType.Element)
                 {
-                    XElement el = (XElement)_xDoc.Root.Descendants().FirstOrDefault();
+                    XElement el = _xDoc.Root.Descendants().FirstOrDefault();
                     SchemaNamespace = "{" + el.Name.Namespace.NamespaceName + "}";
                 }
 
 
-                xarHeader = new XarHeader(_xDoc.Descendants((XName)(SchemaNamespace + "header")).FirstOrDefault(), SchemaNamespace);
+                xarHeader = new XarHeader(_xDoc.Descendants(SchemaNamespace + "header").FirstOrDefault(), SchemaNamespace);
 
                 vehicles = new Dictionary<string, Vehicle>();
                 foreach (XElement v in _xDoc.Descendants(SchemaNamespace + "vehicles").Elements(SchemaNamespace + "vehicle"))
