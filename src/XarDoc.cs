@@ -153,7 +153,7 @@ namespace AldaLia.XarViewer
 
         public void GetTrips(ref TripsDataSet dsTrips)
         {
-            bool isConsistent = false;
+            bool hasUnknownDriver = false;
             _privateTotalKm = 0;
             _businessTotalKm = 0;
             _commuteTotalKm = 0;
@@ -162,7 +162,6 @@ namespace AldaLia.XarViewer
             _nrCommuteTrips = 0;
             _nrMixedTrips = 0;
             dsTrips.Clear();
-            int startodo = 0;
             int endodo = 0;
             var q = FilterTrips();
             if (q == null || q.Count() == 0)
@@ -185,7 +184,7 @@ namespace AldaLia.XarViewer
                 else
                 {
                     drivName = "Onbekend";
-                    isConsistent = true;
+                    hasUnknownDriver = true;
                 }
                 if (vehicles.TryGetValue(trp.vehicleID, out vhc))
                     vhName = vhc.vehicleMake + " " + vhc.vehicleModel + " " + vhc.vehicleRegistrationNr;
@@ -200,7 +199,6 @@ namespace AldaLia.XarViewer
                     err = err + "Begin en eindstand KM teller sluiten niet aan.\n";
                 }
                 endodo = trp.endodo;
-                startodo = trp.startodo;
                 if (trp.tripType == Trip.enmTripType.prive)
                 {
                     if (drivName == "Onbekend")
@@ -237,8 +235,6 @@ namespace AldaLia.XarViewer
                 {
                     err = err + "Beginstand KM teller + Ritafstand is ongelijk aan eindstand KM teller.";
                 }
-                startodo = trp.startodo;
-                endodo = trp.endodo;
                 TripsDataSet.tripRow row;
                 try
                 {
@@ -312,7 +308,7 @@ namespace AldaLia.XarViewer
 
 
             }
-            if (drivers.Count() == 1 & isConsistent)
+            if (drivers.Count() == 1 & hasUnknownDriver)
             {
                 MessageBox.Show("Onbekende bestuurder terwijl er maar een bestuurder is.", "XAR Bestand error");
             }
@@ -510,13 +506,13 @@ namespace AldaLia.XarViewer
         {
             SignedXml signedXml;
             XmlDocument doc = _xDoc.ToXmlDocument();
-            XmlElement nodeList = (XmlElement)doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0];
-            if (nodeList != null)
+            XmlElement signatureElement = (XmlElement)doc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl)[0];
+            if (signatureElement != null)
             {
                 try
                 {
                     signedXml = new SignedXml(doc);
-                    signedXml.LoadXml(nodeList);
+                    signedXml.LoadXml(signatureElement);
 
                     return signedXml.CheckSignature();
                 }
