@@ -305,12 +305,12 @@ namespace AldaLia.XarViewer
             txtReportingEnd.Text = xarDoc.xarHeader.reportingEndDateTime.ToString("dd-MMM-yyyy HH:mm:ss");
 
             // A DateTimePicker throws if MinDate is set above the current MaxDate, or MaxDate
-            // below MinDate. The range is first widened to the full span (1753 is the control's
+            // below MinDate. The range is first widened to the full span (from the control's
             // lowest date) so a new file's range can be applied whether it lies before or after
             // the previous file's range.
-            dtVan.MinDate = new DateTime(1753, 1, 1);
+            dtVan.MinDate = DateTimePicker.MinimumDateTime;
             dtVan.MaxDate = new DateTime(2200, 12, 31);
-            dtTot.MinDate = new DateTime(1753, 1, 1);
+            dtTot.MinDate = DateTimePicker.MinimumDateTime;
             dtTot.MaxDate = new DateTime(2200, 12, 31);
             dtVan.MinDate = xarDoc.xarHeader.reportingStartDateTime;
             dtVan.MaxDate = xarDoc.xarHeader.reportingEndDateTime;
@@ -343,7 +343,7 @@ namespace AldaLia.XarViewer
 
             foreach (Vehicle v in xarDoc.vehicles.Values)
             {
-                TripsDataSet.VehicleRow vehicleRow = tripDataSet.Vehicle.AddVehicleRow(
+                tripDataSet.Vehicle.AddVehicleRow(
                         v.vehicleID, v.vehicleRegistrationNr, v.vehicleRegistrationType,
                         v.VIN,v.vehicleName,v.vehicleMake,v.vehicleModel, v.country
                         );
@@ -351,7 +351,7 @@ namespace AldaLia.XarViewer
 
             foreach (Driver d in xarDoc.drivers.Values)
             {
-                TripsDataSet.DriverRow driverRow = tripDataSet.Driver.AddDriverRow(
+                tripDataSet.Driver.AddDriverRow(
                     d.driverID, d.fiscalStatusCode, d.bsn, d.initials, d.prefix, d.familyName, d.streetname,
                     d.number, d.numberExtension, d.postalCode, d.city
                     );
