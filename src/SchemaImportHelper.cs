@@ -32,8 +32,7 @@ namespace AldaLia.XarViewer
                 {
                     // Returns null when no resource of that name exists; non-file URIs also get
                     // null.
-                    Stream importStream = resourceAssembly.GetManifestResourceStream(string.Format("{0}.{1}", ResourceNamespace, filename));
-                    return importStream;
+                    return resourceAssembly.GetManifestResourceStream(string.Format("{0}.{1}", ResourceNamespace, filename));
                 }
                 catch
                 {
