@@ -121,22 +121,12 @@ namespace AldaLia.XarViewer
                     Columns.Add(column);
             }
 
-            public VehicleRow AddVehicleRow(string vehicleID, string vehicleRegistrationNr,
+            public DataRow AddVehicleRow(string vehicleID, string vehicleRegistrationNr,
                 string vehicleRegistrationType, string VIN, string vehicleName, string vehicleMake,
                 string vehicleModel, string country)
             {
-                return (VehicleRow)Rows.Add(vehicleID, vehicleRegistrationNr, vehicleRegistrationType, VIN,
+                return Rows.Add(vehicleID, vehicleRegistrationNr, vehicleRegistrationType, VIN,
                     vehicleName, vehicleMake, vehicleModel, country);
-            }
-
-            protected override Type GetRowType()
-            {
-                return typeof(VehicleRow);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new VehicleRow(builder);
             }
         }
 
@@ -149,42 +139,18 @@ namespace AldaLia.XarViewer
                     Columns.Add(column);
             }
 
-            public DriverRow AddDriverRow(string driverID, string fiscalStatusCode, string bsn, string initials,
+            public DataRow AddDriverRow(string driverID, string fiscalStatusCode, string bsn, string initials,
                 string prefix, string familyName, string streetname, string number, string numberExtension,
                 string postalCode, string city)
             {
-                return (DriverRow)Rows.Add(driverID, fiscalStatusCode, bsn, initials, prefix, familyName,
+                return Rows.Add(driverID, fiscalStatusCode, bsn, initials, prefix, familyName,
                     streetname, number, numberExtension, postalCode, city);
-            }
-
-            protected override Type GetRowType()
-            {
-                return typeof(DriverRow);
-            }
-
-            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
-            {
-                return new DriverRow(builder);
             }
         }
 
         public class tripRow : DataRow
         {
             internal tripRow(DataRowBuilder builder) : base(builder)
-            {
-            }
-        }
-
-        public class VehicleRow : DataRow
-        {
-            internal VehicleRow(DataRowBuilder builder) : base(builder)
-            {
-            }
-        }
-
-        public class DriverRow : DataRow
-        {
-            internal DriverRow(DataRowBuilder builder) : base(builder)
             {
             }
         }
